@@ -29,12 +29,12 @@ namespace Torritix.SupportAssist.Client.AppWire
         /// <summary>
         /// AppServiceName.
         /// </summary>
-        public string AppServiceName { get; set; }
+        public string AppServiceName { get; set; } = AppServiceConstants.CommunicationAppServiceName;
 
         /// <summary>
         /// AppPackageFamilyName.
         /// </summary>
-        public string PackageFamilyName { get; set; }
+        public string PackageFamilyName { get; set; } = AppServiceConstants.AppxPackageFamilyName;
 
         #endregion
 
