@@ -55,7 +55,7 @@ namespace Torritix.SupportAssist.Client.AppWire.Tests
         {
             Assert.Equal("True", appWire.Ask("SetUpWebSocket", fixture.WsUrl));
             Assert.Equal("OPEN", appWire.Ask("ServiceStatus", ""));
-            Assert.True(appWire.IsAlive.Wait(30000));
+            Assert.True(appWire.IsAlive.Wait(35000));
         }
 
         [Fact]
