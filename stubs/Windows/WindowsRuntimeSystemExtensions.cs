@@ -7,6 +7,6 @@ namespace System
     /// <summary>Waits on Windows operations as tasks.</summary>
     public static class WindowsRuntimeSystemExtensions
     {
-        public static Task<TResult> AsTask<TResult>(this IAsyncOperation<TResult> operation) => Task.Run(operation.GetResults);
+        public static Task<TResult> AsTask<TResult>(this IAsyncOperation<TResult> operation) => Task.FromResult(operation.GetResults());
     }
 }

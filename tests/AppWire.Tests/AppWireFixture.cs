@@ -11,18 +11,19 @@ namespace Torritix.SupportAssist.Client.AppWire.Tests
         public AppWireFixture()
         {
             Directory.CreateDirectory(Folder);
+            string key = Folder + "/key.pem";
             using RSA rsa = RSA.Create(2048);
             using X509Certificate2 certificate = new CertificateRequest("CN=localhost", rsa, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
                 .CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
             File.WriteAllText(CertificatePath, certificate.ExportCertificatePem());
-            File.WriteAllText(Folder + "/key.pem", rsa.ExportPkcs8PrivateKeyPem());
+            File.WriteAllText(key, rsa.ExportPkcs8PrivateKeyPem());
             File.WriteAllText(Folder + "/xdg-open", $"#!/bin/sh\necho \"$1\" >> {Folder}/opened\n");
             File.SetUnixFileMode(Folder + "/xdg-open", UnixFileMode.UserRead | UnixFileMode.UserExecute);
             Environment.SetEnvironmentVariable("PATH", Folder + ":" + Environment.GetEnvironmentVariable("PATH"));
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Folder);
 
             Server = new RunningProgram("WebSocketServer.dll", "--urls", "http://127.0.0.1:0;https://127.0.0.1:0",
-                "--Kestrel:Certificates:Default:Path=" + CertificatePath, "--Kestrel:Certificates:Default:KeyPath=" + Folder + "/key.pem");
+                "--Kestrel:Certificates:Default:Path=" + CertificatePath, "--Kestrel:Certificates:Default:KeyPath=" + key);
             while (WssUrl == null)
             {
                 string line = Server.NextLine();
