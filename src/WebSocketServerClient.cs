@@ -11,6 +11,7 @@ namespace Torritix.SupportAssist.Client.AppWire
     public sealed class WebSocketServerClient
     {
         private readonly ILogger Logger = LogManager.GetLogger(typeof(WebSocketServerClient));
+        private Timer timer;
 
         public IWebSocketClient WSClientConnection { get; set; } = new Torritix.SupportAssist.Client.WebSocketClient.WebSocketClient();
         public string WebSocketGUID { get; set; }
@@ -44,6 +45,10 @@ namespace Torritix.SupportAssist.Client.AppWire
         private void WSClientConnection_OnError(object sender, WSClientErrorCode e)
         {
             Logger.Error(string.Format("WSClient : connection error : {0}", e));
+            if (e == WSClientErrorCode.ConnectionLost)
+            {
+                timer?.Dispose();
+            }
             AppWireService.SendMessageToUI("FromSocket", "WebSocketError");
         }
 
@@ -108,9 +113,8 @@ namespace Torritix.SupportAssist.Client.AppWire
         {
             Logger.Info($"WSClient : WS opened");            
             // 30000 - 5000 = 25000 ms, so the signal fires five seconds before a 30-second window
-            // would run out. A new timer starts on each OnConnected, so reconnects add more
-            // timers.
-            var timer = new Timer(30000.0 - 5000.0);
+            // would run out. The timer stops when the connection is lost.
+            timer = new Timer(30000.0 - 5000.0);
             // Elapsed runs on a thread-pool thread, not the thread that connected.
             timer.Elapsed += Timer_Elapsed;
             timer.Start();
