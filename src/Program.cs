@@ -16,9 +16,9 @@ namespace Torritix.SupportAssist.Client.AppWire
 
             // The third argument selects the packaged UI as the target; with fewer than three
             // arguments the proxy keeps its default service name and package family.
-            if (args != null && args.Length > 2 && args[2].ToString().Contains("SupportAssistUI"))
+            if (args != null && args.Length > 2 && args[2].Contains(AppServiceConstants.SupportAssistUIName))
             {
-                appServiceConnectionProxy.AppServiceName = "CommunicationService";
+                appServiceConnectionProxy.AppServiceName = AppServiceConstants.CommunicationAppServiceName;
                 // Package.Current only resolves when this process runs with package identity.
                 appServiceConnectionProxy.PackageFamilyName = Windows.ApplicationModel.Package.Current.Id.FamilyName;
             }
