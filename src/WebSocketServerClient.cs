@@ -25,16 +25,16 @@ namespace Torritix.SupportAssist.Client.AppWire
         {
             // Handlers are added on every call, so calling this twice on one client delivers each
             // event twice.
-            WSClientConnection.OnError += new EventHandler<WebSocketClient.WSClientErrorCode>(WSClientConnection_OnError);
-            WSClientConnection.OnServerMessageReceived += new EventHandler<string>(WSClientConnection_OnServerMessageReceived);
-            WSClientConnection.OnConnected += new EventHandler<WebSocketClient.WsClientConnectionState>(WebSocketClient_OnConnected);
-            // Waits up to 30 for the connection; a null LaunchArguments passes a null certificate
-            // path.
+            WSClientConnection.OnError += WSClientConnection_OnError;
+            WSClientConnection.OnServerMessageReceived += WSClientConnection_OnServerMessageReceived;
+            WSClientConnection.OnConnected += WebSocketClient_OnConnected;
+            // Waits up to 30 seconds for the connection; a null LaunchArguments passes a null
+            // certificate path.
             WSClientConnection.Connect(url, AppServiceConstants.LaunchArguments?.CertificatePath, 30);
 
             // Reports only the state right after Connect returns; a later drop is reported through
             // OnError instead.
-            return WSClientConnection.ConnectionState == WebSocketClient.WsClientConnectionState.OPEN;
+            return WSClientConnection.ConnectionState == WsClientConnectionState.OPEN;
         }
 
         /// <summary>
@@ -109,9 +109,9 @@ namespace Torritix.SupportAssist.Client.AppWire
         /// </summary>
         /// <param name="sender">Object triggered the event</param>
         /// <param name="e">No params passed with the event</param>
-        private void WebSocketClient_OnConnected(object sender, WebSocketClient.WsClientConnectionState e)
+        private void WebSocketClient_OnConnected(object sender, WsClientConnectionState e)
         {
-            Logger.Info($"WSClient : WS opened");            
+            Logger.Info("WSClient : WS opened");            
             // 30000 - 5000 = 25000 ms, so the signal fires five seconds before a 30-second window
             // would run out. The timer stops when the connection is lost.
             timer = new Timer(30000.0 - 5000.0);
