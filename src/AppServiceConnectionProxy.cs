@@ -13,7 +13,7 @@ namespace Torritix.SupportAssist.Client.AppWire
         #region Fields
 
         /// <summary>
-        /// Instances of <see cref=" AppServiceConnection"/>.
+        /// Instances of <see cref="AppServiceConnection"/>.
         /// </summary>
         private AppServiceConnection connection;
 
@@ -38,7 +38,7 @@ namespace Torritix.SupportAssist.Client.AppWire
 
         #endregion
 
-        #region AppService Conection
+        #region AppService Connection
 
         /// <summary>
         /// Event that is triggered when appservice receives request.
@@ -47,7 +47,7 @@ namespace Torritix.SupportAssist.Client.AppWire
 
         /// <summary>
         /// Open an AppServiceConnection asynchronously.
-        /// Should be called before any appservice commiunication and yield will return AppServiceConnectionStatus.
+        /// Should be called before any appservice communication and yield will return AppServiceConnectionStatus.
         /// </summary>
         /// <returns>Returns AppServiceConnectionStatus.</returns>
         public Windows.Foundation.IAsyncOperation<AppServiceConnectionStatus> OpenAsync()
@@ -84,7 +84,7 @@ namespace Torritix.SupportAssist.Client.AppWire
         }
 
         /// <summary>
-        /// Asynchronously sends a message to the othe app service endpoint and gets a response back.
+        /// Asynchronously sends a message to the other app service endpoint and gets a response back.
         /// </summary>
         /// <param name="message">Content of the message. The message can be of any size.</param>
         /// <returns>AppServiceResponse.</returns>

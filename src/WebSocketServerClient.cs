@@ -38,7 +38,7 @@ namespace Torritix.SupportAssist.Client.AppWire
         }
 
         /// <summary>
-        /// Event triggered when an error ocurrs while WS
+        /// Event triggered when an error occurs in the WS connection
         /// </summary>
         /// <param name="sender">Object that triggered the event</param>
         /// <param name="e">Error triggered</param>
